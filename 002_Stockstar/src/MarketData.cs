@@ -1500,16 +1500,15 @@ namespace Stockstar
             {
                 CompanyListing acl = cl;
                 
-                // The results of these Replace calls are discarded, since strings are immutable.
-                // Commas in ShortTag or EnumString reach the file unchanged. Name is protected
-                // only because nameraw already holds '|' in place of ','.
+                // Commas are stripped from ShortTag and EnumString so they cannot break the
+                // comma-separated file. Name needs no stripping: nameraw holds '|' in place of ','.
                 acl.Name.Replace(",","");
                 writer.WriteLine(acl.nameraw + ",");
 
-                acl.ShortTag.Replace(",", "");
+                acl.ShortTag = acl.ShortTag.Replace(",", "");
                 writer.WriteLine(acl.ShortTag + ",");
 
-                acl.EnumString.Replace(",", "");
+                acl.EnumString = acl.EnumString.Replace(",", "");
                 writer.WriteLine(acl.EnumString + ",");
             }
 
@@ -1517,10 +1516,10 @@ namespace Stockstar
             {
                 ModifierListing aml = ml;
 
-                aml.Name.Replace(",", "");
+                aml.Name = aml.Name.Replace(",", "");
                 writer.WriteLine(aml.Name + ",");
 
-                aml.GeneratedEnum.Replace(",", "");
+                aml.GeneratedEnum = aml.GeneratedEnum.Replace(",", "");
                 writer.WriteLine(aml.GeneratedEnum + ",");
 
             }
@@ -1875,10 +1874,9 @@ namespace Stockstar
                     bool solongasthisiscorrect = spsplits.Length > (6 * compSize + 1);
                     int mult = solongasthisiscorrect ? j * 12 : j * 6;
 
-                    // Save writes bearishness first, then bullishness, but Load reads bullishness
-                    // first, so the two values swap on every save/load round trip.
-                    Companies[j].bullishness = float.Parse(spsplits[0 + mult]);
-                    Companies[j].bearishness = float.Parse(spsplits[1 + mult]);
+                    // Read in the order Save writes them: bearishness first, then bullishness.
+                    Companies[j].bearishness = float.Parse(spsplits[0 + mult]);
+                    Companies[j].bullishness = float.Parse(spsplits[1 + mult]);
                     Companies[j].ceiling = float.Parse(spsplits[2 + mult]);
                     Companies[j].floor = float.Parse(spsplits[3 + mult]);
                     Companies[j].stepcap = float.Parse(spsplits[4 + mult]);
