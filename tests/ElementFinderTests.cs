@@ -102,6 +102,16 @@ namespace Tests
             return form;
         }
 
+        // Starts with the test file saved and chosen, so its structs fill the Struct list.
+        private ElementFinderInterface OpenParsed()
+        {
+            WriteSettings(scd);
+            List<string> said;
+            ElementFinderInterface form = Open(out said);
+            Get<ComboBox>(form, "filetargets").SelectedIndex = 0;
+            return form;
+        }
+
         private static T Get<T>(Form form, string name) where T : Control
         {
             return (T)form.Controls[name];
@@ -118,6 +128,11 @@ namespace Tests
             structs.SelectedItem = structs.Items.Cast<object>().First(o => o.ToString() == structName);
             Get<TextBox>(form, "setindex").Text = index;
             Get<Button>(form, "dofind").PerformClick();
+            return LastResult(form);
+        }
+
+        private static string LastResult(Form form)
+        {
             ListBox results = Get<ListBox>(form, "results");
             return results.Items[results.Items.Count - 1].ToString();
         }
@@ -182,11 +197,8 @@ namespace Tests
         [Fact]
         public void FilterNarrowsTheStructList()
         {
-            WriteSettings(scd);
-            List<string> said;
-            using (ElementFinderInterface form = Open(out said))
+            using (ElementFinderInterface form = OpenParsed())
             {
-                Get<ComboBox>(form, "filetargets").SelectedIndex = 0;
                 Get<TextBox>(form, "filter").Text = "LAY";
                 Assert.Equal(new[] { "PLAYER" }, Names(Get<ComboBox>(form, "structselect")));
             }
@@ -195,11 +207,8 @@ namespace Tests
         [Fact]
         public void IndexTakesNumbersAndRejectsTextAndNegatives()
         {
-            WriteSettings(scd);
-            List<string> said;
-            using (ElementFinderInterface form = Open(out said))
+            using (ElementFinderInterface form = OpenParsed())
             {
-                Get<ComboBox>(form, "filetargets").SelectedIndex = 0;
                 TextBox index = Get<TextBox>(form, "setindex");
                 Assert.Equal("PLAYER->grid[3][2]", Find(form, "PLAYER", "12"));
 
@@ -208,8 +217,7 @@ namespace Tests
                     index.Text = bad;
                     Assert.Equal(System.Drawing.Color.Red, index.BackColor);
                     Get<Button>(form, "dofind").PerformClick();
-                    ListBox results = Get<ListBox>(form, "results");
-                    Assert.Equal("PLAYER->grid[3][2]", results.Items[results.Items.Count - 1]);
+                    Assert.Equal("PLAYER->grid[3][2]", LastResult(form));
                 }
                 index.Text = "0";
                 Assert.Equal(System.Drawing.Color.White, index.BackColor);
@@ -219,12 +227,9 @@ namespace Tests
         [Fact]
         public void FindAppendsTheElementOrAsksForAStruct()
         {
-            WriteSettings(scd);
-            List<string> said;
-            using (ElementFinderInterface form = Open(out said))
+            using (ElementFinderInterface form = OpenParsed())
             {
-                Get<ComboBox>(form, "filetargets").SelectedIndex = 0;
-                said = Answering(() => Get<Button>(form, "dofind").PerformClick());
+                List<string> said = Answering(() => Get<Button>(form, "dofind").PerformClick());
                 Assert.Equal(new[] { "Please select a struct from the dropdown list before searching." }, said);
 
                 Assert.Equal("PLAYER->vPos >>>> VEC->y", Find(form, "PLAYER", "2"));
@@ -237,11 +242,8 @@ namespace Tests
         [Fact]
         public void DumpCopiesTheSelectedResultsWithCrLf()
         {
-            WriteSettings(scd);
-            List<string> said;
-            using (ElementFinderInterface form = Open(out said))
+            using (ElementFinderInterface form = OpenParsed())
             {
-                Get<ComboBox>(form, "filetargets").SelectedIndex = 0;
                 Find(form, "PLAYER", "0");
                 Find(form, "PLAYER", "5");
                 Find(form, "VEC", "2");

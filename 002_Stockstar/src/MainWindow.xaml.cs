@@ -12,8 +12,9 @@ namespace Stockstar
     {
         private const string DataFilter = "Stockstar data (*.dat)|*.dat|All files (*.*)|*.*";
 
-        private MarketData.CompanyListing company;
-        private MarketData.ModifierListing modifier;
+        // The listings that the editors show: those selected in the lists.
+        private MarketData.CompanyListing company { get { return companylist.SelectedItem as MarketData.CompanyListing; } }
+        private MarketData.ModifierListing modifier { get { return modifierlist.SelectedItem as MarketData.ModifierListing; } }
 
         public MainWindow()
         {
@@ -122,7 +123,6 @@ namespace Stockstar
 
         private void FillCompany()
         {
-            company = companylist.SelectedItem as MarketData.CompanyListing;
             companyeditor.IsEnabled = company != null;
             FillCompanyLists();
             if (company == null) return;
@@ -164,7 +164,6 @@ namespace Stockstar
 
         private void FillModifier()
         {
-            modifier = modifierlist.SelectedItem as MarketData.ModifierListing;
             modifiereditor.IsEnabled = modifier != null;
             if (modifier == null) return;
             moname.Text = modifier.Name;
