@@ -176,21 +176,26 @@ namespace Tests
         public void SavedPathsReturnAndAreParsedWhenChosen()
         {
             string gone = Path.Combine(dir, "gone.scd");
-            WriteSettings(scd, gone);
+            string bad = Path.Combine(dir, "bad.scd");
+            File.WriteAllText(bad, "STRUCT,A,1\r\n  FIELD,INT,a,x\r\n");
+            WriteSettings(scd, gone, bad);
             List<string> said;
             using (ElementFinderInterface form = Open(out said))
             {
                 Assert.Empty(said);
                 ComboBox paths = Get<ComboBox>(form, "filetargets");
-                Assert.Equal(new[] { scd, gone }, Names(paths));
+                Assert.Equal(new[] { scd, gone, bad }, Names(paths));
 
                 said = Answering(() => paths.SelectedIndex = 0);
                 Assert.Empty(said);
                 Assert.Equal(new[] { "VEC", "PLAYER" }, Names(Get<ComboBox>(form, "structselect")));
 
-                said = Answering(() => paths.SelectedIndex = 1);
-                Assert.Equal(new[] { "Reading failed" }, said);
-                Assert.Empty(Get<ComboBox>(form, "structselect").Items);
+                foreach (int failing in new[] { 1, 2 })
+                {
+                    said = Answering(() => paths.SelectedIndex = failing);
+                    Assert.Equal(new[] { "Reading failed" }, said);
+                    Assert.Empty(Get<ComboBox>(form, "structselect").Items);
+                }
             }
         }
 
@@ -245,7 +250,7 @@ namespace Tests
             using (ElementFinderInterface form = OpenParsed())
             {
                 Find(form, "PLAYER", "0");
-                Find(form, "PLAYER", "5");
+                Find(form, "PLAYER", "8");
                 Find(form, "VEC", "2");
                 ListBox results = Get<ListBox>(form, "results");
                 results.ClearSelected();
@@ -253,7 +258,7 @@ namespace Tests
                 results.SetSelected(1, true);
 
                 Get<Button>(form, "clipdump").PerformClick();
-                Assert.Equal("PLAYER->id\r\nPLAYER->vPath[2] >>>> VEC->y\r\n", Clipboard.GetText());
+                Assert.Equal("PLAYER->id\r\nPLAYER->vPath[2] at [1] >>>> VEC->y\r\n", Clipboard.GetText());
             }
         }
     }

@@ -32,8 +32,12 @@ namespace Tests
             SCDStructParser.ScriptStruct player = Struct(Parse(ElementFinderTests.Scd), "PLAYER");
             Assert.Equal("PLAYER->vPos >>>> VEC->x", player.DoFind(1));
             Assert.Equal("PLAYER->vPos >>>> VEC->z", player.DoFind(3));
-            // An array of structs links too, and an unknown struct name is not followed.
-            Assert.Equal("PLAYER->vPath[2] >>>> VEC->z", player.DoFind(6));
+            // An array of structs links too: the element is given and the offset inside it followed.
+            Assert.Equal("PLAYER->vPath[2] at [0] >>>> VEC->z", player.DoFind(6));
+            Assert.Equal("PLAYER->vPath[2] at [1] >>>> VEC->y", player.DoFind(8));
+            SCDStructParser.ScriptStruct grid = Struct(Parse(ElementFinderTests.Scd + "STRUCT,GRID,12\r\n  FIELD,[2][2]STRUCT VEC,cells,0\r\n"), "GRID");
+            Assert.Equal("GRID->cells[2][2] at [1][0] >>>> VEC->z", grid.DoFind(8));
+            // An unknown struct name is not followed.
             Assert.Equal("PLAYER->lost", player.DoFind(40));
         }
 
@@ -52,7 +56,7 @@ namespace Tests
         {
             SCDStructParser.ScriptStruct player = Struct(Parse(ElementFinderTests.Scd), "PLAYER");
             Assert.Equal("PLAYER->grid[3][2]", player.DoFind(15));
-            Assert.Equal("PLAYER->vPath[2] >>>> VEC->z", player.DoFind(9));
+            Assert.Equal("PLAYER->vPath[2] at [1] >>>> VEC->z", player.DoFind(9));
         }
 
         [Fact]
@@ -68,6 +72,17 @@ namespace Tests
         public void AMissingFileIsNotValidAndHoldsNoStructs()
         {
             SCDStructParser parser = new SCDStructParser(file + ".missing");
+            Assert.False(parser.isValid());
+            Assert.Empty(parser.GetStructs());
+        }
+
+        [Theory]
+        [InlineData("  FIELD,INT,a,x\r\n")]
+        [InlineData("  FIELD,INT,a,0\r\n  FIELD,INT,b,0\r\n")]
+        [InlineData("  FIELD,0\r\n")]
+        public void AFieldLineThatDoesNotParseFailsTheLoad(string fields)
+        {
+            SCDStructParser parser = Parse("STRUCT,A,1\r\n" + fields);
             Assert.False(parser.isValid());
             Assert.Empty(parser.GetStructs());
         }

@@ -199,10 +199,7 @@ namespace CnCStructElementFinder
 		
 		void filter_TextChanged(object sender, EventArgs e)
 		{
-			// Emptying the filter keeps the last filtered list; the full list returns on the next
-			// InitiateRefresh.
-			if(filter.Text.Length == 0)
-				return;
+			// An empty filter matches every name, so clearing it restores the full list.
 			if(parsedfile == null)
 				return;
 			structselect.SelectedItem = null;

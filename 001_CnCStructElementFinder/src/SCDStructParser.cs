@@ -50,95 +50,101 @@ namespace CnCStructElementFinder
             int chartype; // The character type of this line (0 if invalid, should never be)
 
             // Itterate through the given line strings...
-            foreach (string l in lines)
+            try
             {
-                // Split the line by commas into an array for easier processing
-                parts = l.Split(',');
-
-                // If this is the child of a [STRUCT] object, then...
-                if (instruct != null)
+                foreach (string l in lines)
                 {
-                    // If this is the line for a struct child element...
-                    if (parts[0].CompareTo("  FIELD") == 0) // ACHTUNG: Whitespace
-                    {
-                        // The last comma field is both the lookup key and the offset DoFind
-                        // compares positions against; a non-numeric value throws and aborts the
-                        // whole load.
-                        chartype = int.Parse(parts[parts.Length - 1]); // type argument is always the last argument...
-                        instruct.AddElement(chartype, l); // Add this struct element to the current struct
-                    } else
-                    {
-                        // Else, this is no longer a struct, so set back to NULL
-                        instruct = null;
-                    }
-                }
+                    // Split the line by commas into an array for easier processing
+                    parts = l.Split(',');
 
-                // Else, if this is not a child of a [STRUCT] object, and not currently parsing one, then...
-                if (instruct == null)
-                {
-                    // If this is the start of a [STRUCT] object, then...
-                    if (parts[0].CompareTo("STRUCT") == 0)
+                    // If this is the child of a [STRUCT] object, then...
+                    if (instruct != null)
                     {
-                        instruct = new ScriptStruct(l);
-                        structs.Add(instruct); // Add this new struct type to file-specific list of structs
-                    }
-                }
-
-            }
-
-            // Now, handle any 'recursion' between structs...
-            foreach (ScriptStruct ss in structs)
-            {
-                string[] parents = ss.GetFieldStrings();
-                foreach (string parent in parents)
-                {
-                    string[] parseparent = parent.Split(',');
-                    string[] childinfo = parseparent[1].Split(' ');
-                    string[] typeinfo = childinfo[0].Split(']');
-
-                    string valtype = typeinfo[0];
-                    // Two bracket groups leave the type name in the third piece, one group in the
-                    // second, none in the first.
-                    if (typeinfo.Length > 2)
-                    {
-                        valtype = typeinfo[2];
-                    } else if (typeinfo.Length > 1)
-                    {
-                        valtype = typeinfo[1];
-                    }
-
-                    // Only a bare STRUCT type, or one after one or two bracketed sizes, is linked;
-                    // the struct name must be the second space-separated word after the comma.
-                    if (valtype.CompareTo("STRUCT") == 0)
-                    {
-                        string structname = childinfo[1];
-                        int parentind = int.Parse(parseparent[parseparent.Length - 1]);
-
-                        ScriptStruct found = null;
-                        foreach (ScriptStruct ss2 in structs)
+                        // If this is the line for a struct child element...
+                        if (parts[0].CompareTo("  FIELD") == 0) // ACHTUNG: Whitespace
                         {
-                            // A struct never links to itself, and the first other struct with the
-                            // same name wins, so duplicate names resolve to the earlier
-                            // definition.
-                            if (ss2 !=ss && structname.CompareTo(ss2.GetName()) == 0)
+                            // The last comma field is both the lookup key and the offset DoFind
+                            // compares positions against; a non-numeric value fails the whole load.
+                            chartype = int.Parse(parts[parts.Length - 1]); // type argument is always the last argument...
+                            instruct.AddElement(chartype, l); // Add this struct element to the current struct
+                        } else
+                        {
+                            // Else, this is no longer a struct, so set back to NULL
+                            instruct = null;
+                        }
+                    }
+
+                    // Else, if this is not a child of a [STRUCT] object, and not currently parsing one, then...
+                    if (instruct == null)
+                    {
+                        // If this is the start of a [STRUCT] object, then...
+                        if (parts[0].CompareTo("STRUCT") == 0)
+                        {
+                            instruct = new ScriptStruct(l);
+                            structs.Add(instruct); // Add this new struct type to file-specific list of structs
+                        }
+                    }
+
+                }
+
+                // Now, handle any 'recursion' between structs...
+                foreach (ScriptStruct ss in structs)
+                {
+                    string[] parents = ss.GetFieldStrings();
+                    foreach (string parent in parents)
+                    {
+                        string[] parseparent = parent.Split(',');
+                        string[] childinfo = parseparent[1].Split(' ');
+                        string[] typeinfo = childinfo[0].Split(']');
+
+                        string valtype = typeinfo[0];
+                        // Two bracket groups leave the type name in the third piece, one group in the
+                        // second, none in the first.
+                        if (typeinfo.Length > 2)
+                        {
+                            valtype = typeinfo[2];
+                        } else if (typeinfo.Length > 1)
+                        {
+                            valtype = typeinfo[1];
+                        }
+
+                        // Only a bare STRUCT type, or one after one or two bracketed sizes, is linked;
+                        // the struct name must be the second space-separated word after the comma.
+                        if (valtype.CompareTo("STRUCT") == 0)
+                        {
+                            string structname = childinfo[1];
+                            int parentind = int.Parse(parseparent[parseparent.Length - 1]);
+
+                            ScriptStruct found = null;
+                            foreach (ScriptStruct ss2 in structs)
                             {
-                                found = ss2;
-                                break;
+                                // A struct never links to itself, and the first other struct with the
+                                // same name wins, so duplicate names resolve to the earlier
+                                // definition.
+                                if (ss2 !=ss && structname.CompareTo(ss2.GetName()) == 0)
+                                {
+                                    found = ss2;
+                                    break;
+                                }
+                            }
+                            if (found != null)
+                            {
+                                // Adding the same key twice throws, but a struct with two FIELD lines
+                                // sharing a last field has already failed the load in AddElement.
+                                ss.AddRecursion(parentind, found);
                             }
                         }
-                        if (found != null)
-                        {
-                            // Adding the same key twice throws, so a struct with two FIELD lines
-                            // sharing a last field also fails here, though AddElement would
-                            // already have thrown.
-                            ss.AddRecursion(parentind, found);
-                        }
                     }
                 }
+            } catch
+            {
+                // A line that does not parse fails the load like a read failure: bValid stays
+                // false and the struct list is left empty.
+                structs.Clear();
+                return;
             }
 
-            // Reached only if every line parsed; any parse exception above propagates out of the
-            // constructor instead.
+            // Reached only if every line parsed.
             bValid = true;
         }
 
@@ -239,7 +245,8 @@ namespace CnCStructElementFinder
                     }
                 }
                 // Example: fields keyed 0, 4 and 12 with target 7 select key 4, leaving offset 3,
-                // which is passed into any nested struct lookup.
+                // which is passed into any nested struct lookup, less the whole elements before it
+                // in an array of structs.
                 int offset = targetindex - ldex; // Any remainder is 'inside' this element
                 string aforsuffix = "";
                 int arrays = this.arrays[ldex];
@@ -259,6 +266,15 @@ namespace CnCStructElementFinder
                 // Next, if this element targets a known struct, check THAT as well, until it no longer does (or stops)...
                 if (recursion.ContainsKey(ldex))
                 {
+                    // In an array of linked structs the offset falls in one element: its index is
+                    // shown, and only the offset inside it is passed on.
+                    if (arrays > 1)
+                    {
+                        int size = recursion[ldex].GetSize();
+                        int element = offset / size;
+                        aforsuffix += arrays2d.ContainsKey(ldex) ? " at [" + element / arrays2d[ldex] + "][" + element % arrays2d[ldex] + "]" : " at [" + element + "]";
+                        offset = offset % size;
+                    }
                     // Each linked level recurses with the remaining offset; structs that link each
                     // other in a cycle can recurse without end.
                     return name + "->" + elemnames[ldex] + aforsuffix + " >>>> " + recursion[ldex].DoFind(offset);
