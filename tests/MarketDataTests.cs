@@ -99,11 +99,11 @@ namespace Tests
         }
 
         [Fact]
-        public void SaveAndLoadBringTheModelBackLessItsSpaces()
+        public void SaveAndLoadBringTheModelBack()
         {
             Market.Build();
             Company alpha = MarketData.getCompanyList[0];
-            alpha.ShortTag = "A,B";
+            alpha.ShortTag = "A, B";
             alpha.bAutoGenEnum = true;
             MarketData.GenerateCompanyEnum(alpha);
             alpha.SetComment("good stock, cheap: buy");
@@ -115,13 +115,15 @@ namespace Tests
             MarketData.GenerateModifierEnum(rain);
 
             MarketData.SaveData(file);
-            string saved = Market.Snapshot().Replace(" ", "");
+            // Enums and comments alone lose their spaces on load.
+            string saved = Market.Snapshot().Replace("BSU_LPH C", "BSU_LPHC").Replace("good-stock -cheap -buy", "good-stock-cheap-buy");
             Market.Reset();
             MarketData.LoadData(file);
 
             Assert.Equal(saved, Market.Snapshot());
-            Assert.Equal("AlphaCo", alpha.Name.Replace(" ", ""));
-            Assert.Equal("AB", MarketData.getCompanyList[0].ShortTag);
+            Assert.Equal("Alpha Co", MarketData.getCompanyList[0].Name);
+            Assert.Equal("Traffic Jams In The Long Tunnel", MarketData.getModifierList[1].Name);
+            Assert.Equal("A B", MarketData.getCompanyList[0].ShortTag);
             Assert.Equal("BSU_LPHC", MarketData.getCompanyList[0].EnumString);
             Assert.Equal("good-stock-cheap-buy", MarketData.getCompanyList[0].comment);
             Assert.Equal(2.5f, MarketData.getCompanyList[2].bullishness);

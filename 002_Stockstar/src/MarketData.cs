@@ -85,11 +85,12 @@ namespace Stockstar
         }
 
         /// <summary>
-        /// The competitor cleanup reads Companies[p] before the index check below, so an
-        /// out-of-range p throws here instead of returning quietly.
+        /// An out-of-range p returns quietly, before the competitor cleanup reads Companies[p].
         /// </summary>
         internal void mRemoveCompany(int p)
         {
+            if (Companies == null) return;
+            if (p >= Companies.Count || p < 0) return; //invalid index
             for (int i = 0; i < Companies.Count; ++i)
             {
                 if (i == p) continue;//skip self
@@ -102,8 +103,6 @@ namespace Stockstar
                 }
             }
 
-            if (Companies == null) return;
-            if (p >= Companies.Count || p < 0) return; //invalid index
             Companies.RemoveAt(p);
         }
 
@@ -115,11 +114,12 @@ namespace Stockstar
 
         /// <summary>
         /// Every attachment of the modifier is removed from every company before the modifier
-        /// itself. Modifiers[p] is read before the range check, so p = -1, from an unknown
-        /// modifier, throws.
+        /// itself. An out-of-range p, such as -1 from an unknown modifier, returns quietly.
         /// </summary>
         internal void mRemoveModifier(int p)
         {
+            if (Modifiers == null) return;
+            if (p >= Modifiers.Count || p < 0) return; //invalid index
             foreach (CompanyListing company in Companies)
             {
                 for (int i = 0; i < company.AttachedModifiers.Count; ++i) //we need to remove self from all companies
@@ -136,8 +136,6 @@ namespace Stockstar
                 }
             }
 
-            if (Modifiers == null) return;
-            if (p >= Modifiers.Count || p < 0) return; //invalid index
             Modifiers.RemoveAt(p);
         }
 
@@ -1664,10 +1662,11 @@ namespace Stockstar
         }
 
         /// <summary>
-        /// Reads the save file written by Save. Newlines, tabs, carriage returns and every space
-        /// are removed, so the file becomes one comma-separated token stream; any space inside a
-        /// name or tag is lost on load. Doubled commas are collapsed before the split, so an empty
-        /// field produces no token and every later field shifts one place.
+        /// Reads the save file written by Save. Newlines, tabs and carriage returns are removed, so
+        /// the file becomes one comma-separated token stream; names and tags keep their spaces,
+        /// while enums, stat enum overrides and comments lose theirs. Doubled commas are collapsed
+        /// before the split, so an empty field produces no token and every later field shifts one
+        /// place.
         /// </summary>
         private void Load(string p)
         {
@@ -1676,11 +1675,10 @@ namespace Stockstar
             string entire = reader.ReadToEnd();
             reader.Close();
 
-            entire = entire.Replace('\n', ' ');
-            entire = entire.Replace('\t', ' ');
-            entire = entire.Replace('\r', ' ');
+            entire = entire.Replace('\t', '\n');
+            entire = entire.Replace('\r', '\n');
             entire = entire.Replace(",,", ",");
-            entire = entire.Replace(" ", "");
+            entire = entire.Replace("\n", "");
 
             string tosplit = entire;
             string[] splits = tosplit.Split(',');
@@ -1716,7 +1714,7 @@ namespace Stockstar
                 ++i;
                 newCL.ShortTag = splits[i];
                 ++i;
-                newCL.EnumString = splits[i];
+                newCL.EnumString = splits[i].Replace(" ", "");
                 ++i;
                 Companies.Add(newCL);
             }
@@ -1725,7 +1723,7 @@ namespace Stockstar
                 ModifierListing newML = new ModifierListing();
                 newML.Name = splits[i];
                 ++i;
-                newML.GeneratedEnum = splits[i];
+                newML.GeneratedEnum = splits[i].Replace(" ", "");
                 ++i;
                 Modifiers.Add(newML);
             }
@@ -1830,7 +1828,7 @@ namespace Stockstar
                 {
                     Modifiers[j].bExtEnum = bool.Parse(splits[i]);
                     ++i;
-                    Modifiers[j].SpStatsEnumOverride = splits[i];
+                    Modifiers[j].SpStatsEnumOverride = splits[i].Replace(" ", "");
                     ++i;
                 }
             }
@@ -1848,7 +1846,7 @@ namespace Stockstar
                 {
                     // The text after the first colon goes through SetComment again. Any further
                     // colon-separated parts are dropped.
-                    Companies[index].SetComment(comsplits[1]);
+                    Companies[index].SetComment(comsplits[1].Replace(" ", ""));
                 }
                 ++i;
             }

@@ -312,7 +312,7 @@ namespace Stockstar {
                 }
                 this.DoC.Add(tDoC);
                 float tAvt = 0.0f;
-                for (int i = 1; (i != this.LastN); i = (i + 1)) {
+                for (int i = 1; (i <= this.LastN); i = (i + 1)) {
                     tAvt = (tAvt + this.DoC[(this.DoC.Count - i)]);
                 }
                 if ((tAvt != 0f)) {
