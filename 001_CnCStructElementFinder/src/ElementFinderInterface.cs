@@ -122,14 +122,13 @@ namespace CnCStructElementFinder
 			try
 			{
 				string cd = System.IO.Directory.GetCurrentDirectory();
-				// (char)92 is a backslash; the file sits in the working directory, not beside the
-				// executable.
-				fs = System.IO.File.Create(cd + (char)92 + "settings.dat");
+				// The file sits in the working directory, not beside the executable.
+				fs = System.IO.File.Create(cd + '\\' + "settings.dat");
 				System.IO.BinaryWriter bw = new System.IO.BinaryWriter(fs);
 				// Format is an Int32 count, then each path as a length-prefixed string;
 				// LoadSettingsDat reads the same order.
 				bw.Write(filetargets.Items.Count);
-				foreach(System.Object item in filetargets.Items)
+				foreach(object item in filetargets.Items)
 				{
 					bw.Write((string)item);
 				}
@@ -145,7 +144,7 @@ namespace CnCStructElementFinder
 			try
 			{
 				string cd = System.IO.Directory.GetCurrentDirectory();
-				fr = System.IO.File.OpenRead(cd + (char)92 + "settings.dat");
+				fr = System.IO.File.OpenRead(cd + '\\' + "settings.dat");
 				System.IO.BinaryReader br = new System.IO.BinaryReader(fr);
 				filetargets.Items.Clear();
 				int numitems = br.ReadInt32();
@@ -182,7 +181,7 @@ namespace CnCStructElementFinder
 			if(results.SelectedItem == null)
 				return;
 			string clip = "";
-			foreach(System.Object item in results.SelectedItems)
+			foreach(object item in results.SelectedItems)
 			{
 				// Each entry ends with CRLF, so clip is never empty when passed to SetText.
 				clip += item.ToString() + "\r\n";

@@ -47,7 +47,7 @@ namespace CnCStructElementFinder
             // Convert that block string to an array of strings, by widnows-based line endings
             string[] lines = str.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
             string[] parts; // Raw comma-separated string results for that line
-            int chartype; // The character type of this line (0 if invalid, should never be)
+            int fieldindex; // The element index of this field line
 
             // Itterate through the given line strings...
             try
@@ -65,8 +65,8 @@ namespace CnCStructElementFinder
                         {
                             // The last comma field is both the lookup key and the offset DoFind
                             // compares positions against; a non-numeric value fails the whole load.
-                            chartype = int.Parse(parts[parts.Length - 1]); // type argument is always the last argument...
-                            instruct.AddElement(chartype, l); // Add this struct element to the current struct
+                            fieldindex = int.Parse(parts[parts.Length - 1]); // the index is always the last argument...
+                            instruct.AddElement(fieldindex, l); // Add this struct element to the current struct
                         } else
                         {
                             // Else, this is no longer a struct, so set back to NULL
