@@ -188,11 +188,10 @@ namespace Stockstar {
                         tAvtDoCNEG = (tAvtDoCNEG / negCount);
                     }
                 }
-                this.Inclination = (this.Inclination * 0.995f);
+                this.Inclination = (this.Inclination * MarketData.InclinationConstants.IDV);
                 if (((tAvtDoC + tAvtDoCNEG) 
                             != 0f)) {
-                    float tDelta = 0f;
-                    tDelta = (((tAvtDoC * this.Bullishness) 
+                    float tDelta = (((tAvtDoC * this.Bullishness) 
                                 + (tAvtDoCNEG * this.Bearishness)) 
                                 * this.fCurrentPrice);
                     bool bWasNeg = false;
@@ -209,15 +208,15 @@ namespace Stockstar {
                     this.fPriceLastUpdate = this.fCurrentPrice;
                     this.fCurrentPrice = (this.fCurrentPrice + (tDelta + this.Inclination));
                     this.Inclination = (this.Inclination 
-                                - ((tDelta * 0.66f) 
-                                    + (this.Inclination * 0.33f)) 
-                                * 0.02f);
+                                - ((tDelta * MarketData.InclinationConstants.IPHV) 
+                                    + (this.Inclination * MarketData.InclinationConstants.ISAV)) 
+                                * MarketData.InclinationConstants.IABS);
                 }
                 if ((this.FloorPrice > this.fCurrentPrice)) {
                     if ((this.Inclination < 0f)) {
                         this.Inclination = 0f;
                     }
-                    this.Inclination = (this.Inclination + (0.01f * this.Bullishness));
+                    this.Inclination = (this.Inclination + (MarketData.InclinationConstants.IFBB * this.Bullishness));
                     this.fCurrentPrice = ((this.FloorPrice + this.fCurrentPrice) 
                                 * 0.5f);
                 }
@@ -225,7 +224,7 @@ namespace Stockstar {
                     if ((this.Inclination > 0f)) {
                         this.Inclination = 0f;
                     }
-                    this.Inclination = (this.Inclination - (0.01f * this.Bearishness));
+                    this.Inclination = (this.Inclination - (MarketData.InclinationConstants.ICBB * this.Bearishness));
                     this.fCurrentPrice = ((this.CeilingPrice + this.fCurrentPrice) 
                                 * 0.5f);
                 }
@@ -392,24 +391,21 @@ namespace Stockstar {
         private void SnapShotBaseValues() {
             this.Prices.Clear();
             this.Modifiers.Clear();
-            foreach (MarketData.ModifierListing item in MarketData.getModifierList) {
-                MarketData.ModifierListing ml = item;
+            foreach (MarketData.ModifierListing ml in MarketData.getModifierList) {
                 ModifierSnap m = new ModifierSnap();
                 m.ApplicationScale = ml.fApplicationScale;
                 m.Name = ml.Name;
                 m.bInterpretation = ml.bInterpretation;
                 this.Modifiers.Add(m);
             }
-            foreach (MarketData.CompanyListing item in MarketData.getCompanyList) {
-                MarketData.CompanyListing cl = item;
+            foreach (MarketData.CompanyListing cl in MarketData.getCompanyList) {
                 PriceSnap p = new PriceSnap();
                 p.StartingPrice = cl.fStartingPrice;
                 p.fPriceLastUpdate = cl.fStartingPrice;
                 p.fCurrentPrice = cl.fStartingPrice;
                 p.Enum = ((string)(cl.EnumString.Clone()));
                 p.Name = ((string)(cl.Name.Clone()));
-                foreach (MarketData.ModifierListing item2 in cl.AttachedModifiers) {
-                    MarketData.ModifierListing ml = item2;
+                foreach (MarketData.ModifierListing ml in cl.AttachedModifiers) {
                     p.BoundModifiers.Add(this.Modifiers[MarketData.getModifierList.IndexOf(ml)]);
                 }
                 foreach (int item3 in cl.AttachedModifierInterpretations) {
@@ -437,8 +433,7 @@ namespace Stockstar {
                     this.scroll.Text = (this.scroll.Text + ((("Events fired this tick : " 
                                     + this.frameAmounts) 
                                     + "\n")));
-                    foreach (ModifierSnap item in this.mlist.SelectedItems) {
-                        ModifierSnap slot = ((ModifierSnap)(item));
+                    foreach (ModifierSnap slot in this.mlist.SelectedItems) {
                         slot.FireEventsNow(this.frameAmounts);
                     }
                 }
@@ -476,16 +471,14 @@ namespace Stockstar {
                     item.GenerateNewValue(false, 0, 400);
                 }
             }
-            foreach (object item in this.plist.SelectedItems) {
-                PriceSnap slot = ((PriceSnap)(item));
+            foreach (PriceSnap slot in this.plist.SelectedItems) {
                 slot.UpdatePriceFromModifiers();
             }
             float tMax = float.MinValue;
             float tMin = float.MaxValue;
-            float nEntryStep = (float)(1 
-                        / ((float)(Stockstar.Simulator.LogSteps)));
-            foreach (object item in this.plist.SelectedItems) {
-                PriceSnap slot = ((PriceSnap)(item));
+            float nEntryStep = (1f 
+                        / Stockstar.Simulator.LogSteps);
+            foreach (PriceSnap slot in this.plist.SelectedItems) {
                 for (int i = 0; (i 
                             < slot.PriceLog.Count); i = (i + 1)) {
                     if ((slot.PriceLog[i] > tMax)) {
@@ -502,10 +495,10 @@ namespace Stockstar {
             this.DrawLine(0f, 1f, 1f, 1f, System.Windows.Media.Colors.Gray);
             float tDelta = (tMax - tMin);
             float tStepping = 10;
-            float tMaxStep = (tMin / tStepping);
-            float tMinStep = (tMax / tStepping);
-            int tBoundStart = ((int)(Math.Ceiling(tMaxStep)));
-            int tBoundEnd = ((int)(Math.Floor(tMinStep)));
+            float tMinStep = (tMin / tStepping);
+            float tMaxStep = (tMax / tStepping);
+            int tBoundStart = ((int)(Math.Ceiling(tMinStep)));
+            int tBoundEnd = ((int)(Math.Floor(tMaxStep)));
             float tValue = 0f;
             int tAmount = (tBoundEnd - tBoundStart);
             if ((tAmount < 50)) {
@@ -520,9 +513,7 @@ namespace Stockstar {
                     tBoundStart = (tBoundStart + 1);
                 }
             }
-            int zDex = 0;
-            foreach (object item in this.plist.SelectedItems) {
-                PriceSnap slot = ((PriceSnap)(item));
+            foreach (PriceSnap slot in this.plist.SelectedItems) {
                 for (int i = 1; (i 
                             < slot.PriceLog.Count); i = (i + 1)) {
                     float tY = (1 
@@ -535,7 +526,6 @@ namespace Stockstar {
                     float tX2 = (nEntryStep * i);
                     this.DrawLine(tX, tY, tX2, tY2, slot.GraphColour);
                 }
-                zDex = (zDex + 1);
             }
         }
         
@@ -595,11 +585,7 @@ namespace Stockstar {
             System.Array.Clear(this.ColorData, 0, this.ColorData.Length);
         }
         
-        private void DrawLine(int xin0, int yin0, int xin1, int yin1, System.Windows.Media.Color c = default(System.Windows.Media.Color)) {
-            int x0 = xin0;
-            int y0 = yin0;
-            int x1 = xin1;
-            int y1 = yin1;
+        private void DrawLine(int x0, int y0, int x1, int y1, System.Windows.Media.Color c = default(System.Windows.Media.Color)) {
             int dx = (x1 - x0);
             int dy = (y1 - y0);
             int sx = 1;
