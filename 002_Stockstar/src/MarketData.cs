@@ -168,7 +168,7 @@ namespace Stockstar
             /// Commas are stored as '|' in nameraw because the save format is comma-delimited. The
             /// getter turns them back into commas for display and generation.
             /// </summary>
-            public string Name { get { string newstr = nameraw.Replace("|", ","); return newstr; } set { nameraw = value.Replace(",", "|"); } }
+            public string Name { get { return nameraw.Replace("|", ","); } set { nameraw = value.Replace(",", "|"); } }
 
             public string ShortTag = null;
             public string EnumString = null;
@@ -904,7 +904,7 @@ namespace Stockstar
                                     chars[j - 1] = ' ';
                                 }
                             }
-                            XMLNames[i] = new string(chars).ToString();
+                            XMLNames[i] = new string(chars);
                             // Any spaces already in the name are removed here as well.
                             XMLNames[i] = XMLNames[i].Replace(" ", "");
                             if (XMLNames[i].Length > 16)
@@ -1494,10 +1494,8 @@ namespace Stockstar
                 return;
             }
 
-            foreach (CompanyListing cl in Companies)// STRINGS \\
+            foreach (CompanyListing acl in Companies)// STRINGS \\
             {
-                CompanyListing acl = cl;
-                
                 // Commas are stripped from ShortTag and EnumString so they cannot break the
                 // comma-separated file. Name needs no stripping: nameraw holds '|' in place of ','.
                 acl.Name.Replace(",","");
@@ -1510,10 +1508,8 @@ namespace Stockstar
                 writer.WriteLine(acl.EnumString + ",");
             }
 
-            foreach (ModifierListing ml in Modifiers)
+            foreach (ModifierListing aml in Modifiers)
             {
-                ModifierListing aml = ml;
-
                 aml.Name = aml.Name.Replace(",", "");
                 writer.WriteLine(aml.Name + ",");
 
@@ -1522,55 +1518,46 @@ namespace Stockstar
 
             }
 
-            foreach (CompanyListing cl in Companies)//BOOLS \\
+            foreach (CompanyListing acl in Companies)//BOOLS \\
             {
-                CompanyListing acl = cl;
                 writer.WriteLine(acl.bAutoGenEnum + ",");
                 writer.WriteLine(acl.bOnline + ",");
             }
-            foreach (ModifierListing ml in Modifiers)
+            foreach (ModifierListing aml in Modifiers)
             {
-                ModifierListing aml = ml;
                 writer.WriteLine(aml.bAutoGenEnum + ",");
             }
 
-            foreach (CompanyListing cl in Companies)//ARRAYS \\
+            foreach (CompanyListing acl in Companies)//ARRAYS \\
             {
-                CompanyListing acl = cl;
-
                 writer.WriteLine(acl.AttachedModifiers.Count + ",");
-                foreach (ModifierListing ml in acl.AttachedModifiers)
+                foreach (ModifierListing aml in acl.AttachedModifiers)
                 {
-                    ModifierListing aml = ml;
                     // The index is resolved against the current Modifiers list; a modifier
                     // attached but absent from that list writes -1.
                     writer.WriteLine(Modifiers.IndexOf(aml) + ",");
                 }
             }
             
-            foreach (CompanyListing cl in Companies)//FLOATS \\
+            foreach (CompanyListing acl in Companies)//FLOATS \\
             {
-                CompanyListing acl = cl;
                 // The float and bool sections rely on ToString in the current culture. Load parses
                 // with the same culture, so both must run under compatible culture settings.
                 writer.WriteLine(acl.fStartingPrice + ",");
                 writer.WriteLine(acl.fStartingSensitivity + ",");
             }
-            foreach (ModifierListing ml in Modifiers)
+            foreach (ModifierListing aml in Modifiers)
             {
-                ModifierListing aml = ml;
                 writer.WriteLine(aml.fApplicationScale + ",");
             }
             
-            foreach (ModifierListing ml in Modifiers)//BOOLS \\
+            foreach (ModifierListing aml in Modifiers)//BOOLS \\
             {
-                ModifierListing aml = ml;
                 writer.WriteLine(aml.bShared + ",");
             }
             
-            foreach (CompanyListing cl in Companies)//ARRAYS \\
+            foreach (CompanyListing acl in Companies)//ARRAYS \\
             {
-                CompanyListing acl = cl;
                 // No count is written here; Load relies on the count written in the earlier
                 // attached-modifier section.
                 foreach (int iv in acl.AttachedModifierInterpretations)
@@ -1579,34 +1566,29 @@ namespace Stockstar
                 }
             }
 
-            foreach (ModifierListing ml in Modifiers)//BOOLS \\
+            foreach (ModifierListing aml in Modifiers)//BOOLS \\
             {
-                ModifierListing aml = ml;
                 writer.WriteLine(aml.bInterpretation + ",");
             }
-            foreach (CompanyListing cl in Companies)//ARRAYS \\
+            foreach (CompanyListing acl in Companies)//ARRAYS \\
             {
-                CompanyListing acl = cl;
                 writer.WriteLine(acl.Competitors.Count + ",");
-                foreach (CompanyListing cl_c in acl.Competitors)
+                foreach (CompanyListing acl_c in acl.Competitors)
                 {
-                    CompanyListing acl_c = cl_c;
                     writer.WriteLine(Companies.IndexOf(acl_c) + ",");
                 }
             }
 
-            foreach (ModifierListing ml in Modifiers)//BOOLS \\
+            foreach (ModifierListing aml in Modifiers)//BOOLS \\
             {
-                ModifierListing aml = ml;
                 writer.WriteLine(aml.bExtEnum + ",");
                 // A null override writes an empty field, which Load's ",," collapse then removes,
                 // shifting every later token.
                 writer.WriteLine(aml.SpStatsEnumOverride + ",");
             }
             
-            foreach (CompanyListing cl in Companies)//Comments \\
+            foreach (CompanyListing acl in Companies)//Comments \\
             {
-                CompanyListing acl = cl;
                 if (acl.comment != null)
                 {
                     // The comment index ends with ':' and the comment with ','. After Load strips
@@ -1620,9 +1602,8 @@ namespace Stockstar
             // newline stripping. The six base values must stay first so that Load's six-value
             // fallback still works.
             writer.WriteLine("!SYS!STATSEC!BEGIN!,");
-            foreach (CompanyListing cl in Companies)
+            foreach (CompanyListing acl in Companies)
             {
-                CompanyListing acl = cl;
                 writer.Write(acl.bearishness);
                 writer.Write(":");
                 writer.Write(acl.bullishness);
@@ -1651,9 +1632,8 @@ namespace Stockstar
             }
 
             writer.WriteLine("!SYS!PROFFSPEC!BEGIN!,");
-            foreach (ModifierListing ml in Modifiers)//BOOLS \\
+            foreach (ModifierListing aml in Modifiers)//BOOLS \\
             {
-                ModifierListing aml = ml;
                 writer.WriteLine(aml.bStatIsFloatProfType + ",");
             }
 
@@ -1680,8 +1660,7 @@ namespace Stockstar
             entire = entire.Replace(",,", ",");
             entire = entire.Replace("\n", "");
 
-            string tosplit = entire;
-            string[] splits = tosplit.Split(',');
+            string[] splits = entire.Split(',');
 
             int i = 0;
 
@@ -1940,7 +1919,7 @@ namespace Stockstar
             s.Close();
         }
 
-        internal static void OutPutOverviewDocument(System.String p)
+        internal static void OutPutOverviewDocument(string p)
         {
             if (myInstance == null) return;
             StreamWriter s = new StreamWriter(p);
@@ -1948,7 +1927,7 @@ namespace Stockstar
             s.Close();
         }
 
-        internal static void OutPutMethodDocument(System.String p)
+        internal static void OutPutMethodDocument(string p)
         {
             if (myInstance == null) return;
             StreamWriter s = new StreamWriter(p);
@@ -1956,7 +1935,7 @@ namespace Stockstar
             s.Close();
         }
 
-        internal static void OutPutNewMethodDocument(System.String p)
+        internal static void OutPutNewMethodDocument(string p)
         {
             if (myInstance == null) return;
             StreamWriter s = new StreamWriter(p);
