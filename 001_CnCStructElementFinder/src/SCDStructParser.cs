@@ -248,7 +248,7 @@ namespace CnCStructElementFinder
                 // which is passed into any nested struct lookup, less the whole elements before it
                 // in an array of structs.
                 int offset = targetindex - ldex; // Any remainder is 'inside' this element
-                string aforsuffix = "";
+                string arraysuffix = "";
                 int arrays = this.arrays[ldex];
                 // Arrays of size 1 show no suffix, and a second dimension is shown only when the
                 // first is above 1.
@@ -256,10 +256,10 @@ namespace CnCStructElementFinder
                 {
                     // If this element is an array, include the size of the array...
                     // Additionally, if there is a second index, include that one...
-                    aforsuffix += "[" + arrays + "]";
+                    arraysuffix += "[" + arrays + "]";
                     if (arrays2d.ContainsKey(ldex))
                     {
-                        aforsuffix += "[" + arrays2d[ldex] + "]";
+                        arraysuffix += "[" + arrays2d[ldex] + "]";
                     }
                 }
 
@@ -272,14 +272,14 @@ namespace CnCStructElementFinder
                     {
                         int size = recursion[ldex].GetSize();
                         int element = offset / size;
-                        aforsuffix += arrays2d.ContainsKey(ldex) ? " at [" + element / arrays2d[ldex] + "][" + element % arrays2d[ldex] + "]" : " at [" + element + "]";
+                        arraysuffix += arrays2d.ContainsKey(ldex) ? " at [" + element / arrays2d[ldex] + "][" + element % arrays2d[ldex] + "]" : " at [" + element + "]";
                         offset = offset % size;
                     }
                     // Each linked level recurses with the remaining offset; structs that link each
                     // other in a cycle can recurse without end.
-                    return name + "->" + elemnames[ldex] + aforsuffix + " >>>> " + recursion[ldex].DoFind(offset);
+                    return name + "->" + elemnames[ldex] + arraysuffix + " >>>> " + recursion[ldex].DoFind(offset);
                 }
-                return name + "->" + elemnames[ldex] + aforsuffix; 
+                return name + "->" + elemnames[ldex] + arraysuffix; 
 
             }
 

@@ -1848,8 +1848,8 @@ namespace Stockstar
                     // This detects the layout. More than 6*n+1 parts means twelve values per
                     // company; otherwise there are six. With 3 companies of 12 values there are 37
                     // parts, which is more than 19, so mult is j*12.
-                    bool solongasthisiscorrect = spsplits.Length > (6 * compSize + 1);
-                    int mult = solongasthisiscorrect ? j * 12 : j * 6;
+                    bool twelvevalues = spsplits.Length > (6 * compSize + 1);
+                    int mult = twelvevalues ? j * 12 : j * 6;
 
                     // Read in the order Save writes them: bearishness first, then bullishness.
                     Companies[j].bearishness = float.Parse(spsplits[0 + mult]);
@@ -1858,7 +1858,7 @@ namespace Stockstar
                     Companies[j].floor = float.Parse(spsplits[3 + mult]);
                     Companies[j].stepcap = float.Parse(spsplits[4 + mult]);
                     Companies[j].noisiness = float.Parse(spsplits[5 + mult]);
-                    if (solongasthisiscorrect)
+                    if (twelvevalues)
                     {
                         Companies[j].IDV = float.Parse(spsplits[6 + mult]);
                         Companies[j].IPHV = float.Parse(spsplits[7 + mult]);
